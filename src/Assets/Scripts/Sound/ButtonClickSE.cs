@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Obdevia.Puzzle.Sound
+{
+    public class ButtonClickSE : MonoBehaviour
+    {
+        public void PlaySoundSE()
+        {
+            SoundControl.PlayButtonClickSE();
+        }
+    }
+}
