@@ -50,7 +50,7 @@ public static class Program
 		for (int d = 0; d < 3; d++)
 		{
 			string difficulty = ((LevelStats.Difficulty)d).ToString();
-			Click(Make(difficulty, tabs.gameObject));
+			AddButton(Make(difficulty, tabs.gameObject));
 			var view = Make(difficulty + " ScrollView", levelSelect);
 			view.SetActive(d == 0);
 			contents[d] = Make("Content", Make("Viewport", view)).transform;
@@ -59,9 +59,9 @@ public static class Program
 		}
 		var levelButton = Make("LevelButton", prefabs);
 		Set(levelButton.AddComponent<LevelSelectButton>(), "m_LevelButtonImage", levelButton.AddComponent<Image>(),
-			"m_Button", Click(levelButton, levelButton.AddComponent<ButtonClickSE>()), "m_CompleteStar", Make("Star", levelButton).AddComponent<Image>());
+			"m_Button", AddButton(levelButton, levelButton.AddComponent<ButtonClickSE>()), "m_CompleteStar", Make("Star", levelButton).AddComponent<Image>());
 		var outLinkButton = Make("OutLinkButton", prefabs);
-		Click(outLinkButton);
+		AddButton(outLinkButton);
 		Make("Image", outLinkButton).AddComponent<Image>();
 		Set(gameControl, "m_RaycastBlock", Block(levelSelect), "m_Canvas", levelSelect.AddComponent<Canvas>(), "m_DifficultyTabMenu", tabs,
 			"m_EasyLevels", levels[0], "m_MediumLevels", levels[1], "m_HardLevels", levels[2],
@@ -83,7 +83,7 @@ public static class Program
 		var window = Make("SolvedWindow", ui);
 		var windowFrame = window.AddComponent<WindowFrame>();
 		Set(windowFrame, "m_PuzzleImage", Make("Picture", window).AddComponent<Image>());
-		Click(Make("Done", window)).onClick.AddListener(inGame.CompleteQuitGame);
+		AddButton(Make("Done", window), null, inGame.CompleteQuitGame);
 		window.SetActive(false);
 
 		var puzzleObject = new GameObject("PuzzleObject");
@@ -97,9 +97,9 @@ public static class Program
 		var starEffect = Make("StarEffect", prefabs);
 		starEffect.AddComponent<ParticleSystem>();
 		Set(ui.AddComponent<InGameUI>(), "m_Canvas", canvas, "m_CanvasGroup", ui.AddComponent<CanvasGroup>(), "m_Background", background,
-			"m_PuzzleObject", puzzleObject.AddComponent<Animator>(), "m_BackButton", Click(Make("Back", ui), null, inGame.QuitGame),
-			"m_RateButton", Click(Make("Rate", ui), null, inGame.RateUs), "m_PuzzleMatrixOnOff", Toggle("Grid", ui, inGame.OnTogglePuzzleMatrix),
-			"m_SampleImageOnOff", Toggle("Sample", ui, inGame.OnToggleSampleImage), "m_RaycastBlock", Block(ui));
+			"m_PuzzleObject", puzzleObject.AddComponent<Animator>(), "m_BackButton", AddButton(Make("Back", ui), null, inGame.QuitGame),
+			"m_RateButton", AddButton(Make("Rate", ui), null, inGame.RateUs), "m_PuzzleMatrixOnOff", AddToggle("Grid", ui, inGame.OnTogglePuzzleMatrix),
+			"m_SampleImageOnOff", AddToggle("Sample", ui, inGame.OnToggleSampleImage), "m_RaycastBlock", Block(ui));
 		Set(inGame, "m_InGameCamera", camera, "m_InGameUI", ui.GetComponent<InGameUI>(), "m_InGamePuzzle", puzzle,
 			"m_PuzzleSolveWindow", windowFrame, "m_StarEffectPrefab", starEffect.transform);
 
@@ -196,7 +196,7 @@ public static class Program
 	}
 
 	// a Button wired to a click sound, and to an action where given
-	static Button Click(GameObject g, ButtonClickSE se = null, UnityAction action = null)
+	static Button AddButton(GameObject g, ButtonClickSE se = null, UnityAction action = null)
 	{
 		var button = g.AddComponent<Button>();
 		button.onClick.AddListener((se ?? clickSound).PlaySoundSE);
@@ -204,7 +204,7 @@ public static class Program
 		return button;
 	}
 
-	static Toggle Toggle(string name, GameObject parent, UnityAction<bool> action)
+	static Toggle AddToggle(string name, GameObject parent, UnityAction<bool> action)
 	{
 		var toggle = Make(name, parent).AddComponent<Toggle>();
 		toggle.onValueChanged.AddListener(on => clickSound.PlaySoundSE());
