@@ -133,7 +133,7 @@ public static class Program
 	}
 
 	// each active, unscaled object not under a disabled Canvas, with its depth and the Canvas it is under
-	static IEnumerable<(Transform, int, Canvas)> Shown(Transform t = null, int depth = 0, Canvas canvas = null)
+	static IEnumerable<(Transform t, int depth, Canvas canvas)> Shown(Transform t = null, int depth = 0, Canvas canvas = null)
 	{
 		foreach (Transform child in t == null ? roots : Enumerable.Range(0, t.childCount).Select(t.GetChild))
 		{
@@ -159,11 +159,11 @@ public static class Program
 	static void Click(string name, int n)
 	{
 		var shown = Shown().ToList();
-		var (t, _, canvas) = shown.Where(s => s.Item1.gameObject.name.Replace("(Clone)", "") == name && (s.Item1.GetComponent<Button>() != null || s.Item1.GetComponent<Toggle>() != null)).ElementAtOrDefault(n - 1);
+		var (t, _, canvas) = shown.Where(s => s.t.gameObject.name.Replace("(Clone)", "") == name && (s.t.GetComponent<Button>() != null || s.t.GetComponent<Toggle>() != null)).ElementAtOrDefault(n - 1);
 		if (t == null) Console.WriteLine("no " + name + " shown");
-		else if (shown.Any(s => s.Item3 == canvas && s.Item1.gameObject.name == "RaycastBlock" && s.Item1.GetComponent<Image>().enabled)) Console.WriteLine(name + " is blocked");
-		else if (t.GetComponent<Button>() != null) t.GetComponent<Button>().onClick.Invoke();
-		else t.GetComponent<Toggle>().isOn = !t.GetComponent<Toggle>().isOn;
+		else if (shown.Any(s => s.canvas == canvas && s.t.gameObject.name == "RaycastBlock" && s.t.GetComponent<Image>().enabled)) Console.WriteLine(name + " is blocked");
+		else if (t.GetComponent<Button>() is Button button) button.onClick.Invoke();
+		else t.GetComponent<Toggle>().isOn ^= true;
 	}
 
 	static void Drag(Vector3 from, Vector3 to)
@@ -172,11 +172,11 @@ public static class Program
 		Input.buttonHeld = true;
 		Engine.Frame();
 		if (inGameRaycaster.enabled) Console.WriteLine($"nothing to drag at {from.x} {from.y}");
-		else for (int i = 1; i <= 5; i++)
-			{
-				Input.mousePosition = from + (to - from) * (i / 5f);
-				Engine.Frame();
-			}
+		for (int i = 1; i <= 5 && !inGameRaycaster.enabled; i++)
+		{
+			Input.mousePosition = from + (to - from) * (i / 5f);
+			Engine.Frame();
+		}
 		Input.buttonHeld = false;
 		Engine.Frame();
 	}
