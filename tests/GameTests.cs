@@ -154,6 +154,12 @@ public class GameTests
 		Program.Load();
 		Solve(1);
 		Assert.Equal("101", PlayerPrefs.GetString("levelcompletion_0"));
+
+		// a save from a build with fewer levels
+		PlayerPrefs.SetString("levelcompletion_0", "1");
+		Program.Load();
+		Solve(3);
+		Assert.Equal("101", PlayerPrefs.GetString("levelcompletion_0"));
 	}
 
 	[Fact]

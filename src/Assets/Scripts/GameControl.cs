@@ -142,7 +142,8 @@ namespace Obdevia.Puzzle
 				}
 				else
 				{
-					string data = PlayerPrefs.GetString("levelcompletion_" + i);
+					string data = PlayerPrefs.GetString("levelcompletion_" + i).PadRight(this.GetLevelArrayCount(i), '0');
+					PlayerPrefs.SetString("levelcompletion_" + i, data);
 					for (int j = 0; j < data.Length; ++j)
 					{
 						this.levelCompletion[i].Add(data[j] + string.Empty == "1");
