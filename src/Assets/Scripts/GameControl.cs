@@ -93,7 +93,7 @@ namespace Obdevia.Puzzle
 
 		public void Init()
 		{
-			ScreenRatio = (float)Screen.width / (float)Screen.height;
+			ScreenRatio = (float)Screen.width / Screen.height;
 			GetLevelCompletionData();
 
 			foreach (LevelStats easyLevel in m_EasyLevels)

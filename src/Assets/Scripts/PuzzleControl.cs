@@ -146,7 +146,7 @@ namespace Obdevia.Puzzle
 				(transform.up * scatterArea.yMin) +
 				(transform.up * Random.value * scatterArea.height) +
 				(transform.forward * (transform.localScale.z / 2 + 0.001f)) +
-				(transform.forward * (0.004f + 0.001f * Random.value * (float)20));
+				(transform.forward * (0.004f + 0.001f * Random.value * 20));
 
 			if (transform.parent != null)
 			{
