@@ -152,11 +152,11 @@ namespace Obdevia.Puzzle
 			}
 		}
 
-		private int GetLevelArrayCount(int levelIndex)
+		private int GetLevelArrayCount(int difficulty)
 		{
-			if (levelIndex == (int)LevelStats.Difficulty.Easy) return(this.m_EasyLevels.Length);
-			if (levelIndex == (int)LevelStats.Difficulty.Medium) return(this.m_MediumLevels.Length);
-			if (levelIndex == (int)LevelStats.Difficulty.Hard) return(this.m_HardLevels.Length);
+			if (difficulty == (int)LevelStats.Difficulty.Easy) return(this.m_EasyLevels.Length);
+			if (difficulty == (int)LevelStats.Difficulty.Medium) return(this.m_MediumLevels.Length);
+			if (difficulty == (int)LevelStats.Difficulty.Hard) return(this.m_HardLevels.Length);
 			return(0);
 		}
 
