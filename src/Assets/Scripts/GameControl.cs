@@ -146,7 +146,7 @@ namespace Obdevia.Puzzle
 					PlayerPrefs.SetString("levelcompletion_" + i, data);
 					for (int j = 0; j < data.Length; ++j)
 					{
-						this.levelCompletion[i].Add(data[j] + string.Empty == "1");
+						this.levelCompletion[i].Add(data[j] == '1');
 					}
 				}
 			}
