@@ -109,21 +109,21 @@ public static class Program
 
 	public static void Run(string line)
 	{
-		string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		switch (a.FirstOrDefault())
+		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		switch (words.FirstOrDefault())
 		{
 			case "look":
 				foreach (var (t, depth, canvas) in Shown())
 					Console.WriteLine(new string(' ', 2 * depth) + t.gameObject.name + Shows(t, canvas));
 				break;
 			case "click":
-				Click(a[1], a.Length > 2 ? int.Parse(a[2]) : 1);
+				Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
 				break;
 			case "drag":
-				Drag(new Vector3(float.Parse(a[1]), float.Parse(a[2]), 0), new Vector3(float.Parse(a[3]), float.Parse(a[4]), 0));
+				Drag(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0), new Vector3(float.Parse(words[3]), float.Parse(words[4]), 0));
 				break;
 			case "wait":
-				for (int i = 0; i < float.Parse(a[1]) * 60; i++) Engine.Frame();
+				for (int i = 0; i < float.Parse(words[1]) * 60; i++) Engine.Frame();
 				break;
 			case null:
 				break;
